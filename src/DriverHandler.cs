@@ -331,9 +331,9 @@ namespace CyreZo
                     GUIFuncLib.ActiveBugsHandler.Log(ex, "CyreZo");
                 }
 
-                // Second pass: devices still in arrDevice and not listed in the XML GPRS groups
-                // are added under every network type they support. Devices already taken by
-                // DetectedByMelsatia were removed earlier and are not added again.
+                // Second pass: devices not listed in the XML GPRS groups are added under every
+                // network type they support. A device already shown there from the map is found by
+                // the node check below and is not added again.
                 try
                 {
                     if (arrDevice.Count > 0)
@@ -696,9 +696,9 @@ namespace CyreZo
         }
 
         /// <summary>
-        /// Finds the first device whose name contains devName. It stores the full name in
-        /// strCompleteDeviceName and removes that device from arrDevice. The removal keeps the
-        /// later generic pass from adding the same device a second time.
+        /// Finds the first device whose name contains devName and stores its full name in
+        /// strCompleteDeviceName. The device stays in arrDevice, so a card mapped under several
+        /// network types is found for each of them.
         /// </summary>
         private bool DetectedByMelsatia(ArrayList arrDevice, string devName)
         {
@@ -710,7 +710,6 @@ namespace CyreZo
                 if (device.Name.IndexOf(devName) > -1)
                 {
                     strCompleteDeviceName = device.Name;
-                    arrDevice.RemoveAt(j);
                     bFlag = true;
                     break;
                 }
@@ -720,7 +719,6 @@ namespace CyreZo
 
         /// <summary>
         /// Returns the index of the first device whose name contains devName, or -1 if none does.
-        /// Unlike DetectedByMelsatia, it leaves arrDevice unchanged.
         /// </summary>
         private int FullDeviceNameDetectedByMelsatia(ArrayList arrDevice, string devName)
         {

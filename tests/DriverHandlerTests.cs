@@ -100,6 +100,7 @@ namespace Tests
         {
             AddDevice(Adapters, "Realtek RTL8139 Family PCI Fast Ethernet NIC", @"PCI\VEN_10EC");
             AddDevice(Adapters, "Broadcom NetXtreme Gigabit Ethernet", @"PCI\VEN_14E4");
+            AddDevice(Modems, "Sierra Wireless AirCard 775 EDGE Modem", @"PCMCIA\SIERRA");
             PluginsManager manager = new PluginsManager(appFolder);
             manager.Mapper.MapEntries.Add(new PersistentPluginsMapEntry(NetworkType.LAN, "*", "*", "CTW008.Dll", "LAN", 0));
             manager.Mapper.SavePluginsMap(appFolder);
@@ -112,10 +113,11 @@ namespace Tests
             DriverHandler.Instance.SavePluginMapEntries(tree, new PluginsManager(appFolder));
 
             PersistentPluginsMapEntries saved = new PluginsManager(appFolder).Mapper.MapEntries;
-            Assert.Equal(new[] { "*", "Broadcom NetXtreme Gigabit Ethernet", "Realtek RTL8139 Family PCI Fast Ethernet NIC" },
-                saved.Select(entry => entry.DeviceID1));
+            Assert.Equal(new[] { "*", "Broadcom NetXtreme Gigabit Ethernet", "Realtek RTL8139 Family PCI Fast Ethernet NIC",
+                "Sierra Wireless AirCard 775 EDGE Modem", "Sierra Wireless AirCard 775 EDGE Modem" }, saved.Select(entry => entry.DeviceID1));
             Assert.Equal(2, saved[0].Priority);
-            Assert.Equal("LAN: Broadcom NetXtreme Gigabit Ethernet=0, Realtek RTL8139 Family PCI Fast Ethernet NIC=1", Render(Show()));
+            Assert.Equal("LAN: Broadcom NetXtreme Gigabit Ethernet=0, Realtek RTL8139 Family PCI Fast Ethernet NIC=1; "
+                + "GPRS: Sierra Wireless AirCard 775 EDGE Modem=0; EDGE: Sierra Wireless AirCard 775 EDGE Modem=0", Render(Show()));
         }
 
         [Fact]
