@@ -11,21 +11,18 @@ namespace CyreZo
     }
 
     /// <summary>
-    /// A combo box item: it shows its text and keeps its value, such as a card's group Id.
+    /// A combo box item: it shows its text and keeps its value, such as a card's group Id. This plain
+    /// combo box draws no image and needs no tag.
     /// </summary>
     public class FlexListItem
     {
         private readonly string text;
         private readonly string value;
-        private readonly Image image;
-        private readonly object tag;
 
         public FlexListItem(string text, string value, Image image, object tag)
         {
             this.text = text;
             this.value = value;
-            this.image = image;
-            this.tag = tag;
         }
         public string Text
         {
@@ -34,14 +31,6 @@ namespace CyreZo
         public string Value
         {
             get { return value; }
-        }
-        public Image Image
-        {
-            get { return image; }
-        }
-        public object Tag
-        {
-            get { return tag; }
         }
         public override string ToString()
         {
