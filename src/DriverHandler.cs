@@ -50,8 +50,9 @@ namespace CyreZo
             {
                 if (File.Exists(Path.Combine(strAppPath, "supportDriver.xml")))
                 {
-                    xDoc = new XmlDocument();
-                    xDoc.Load(Path.Combine(strAppPath, "supportDriver.xml"));
+                    XmlDocument xNewDoc = new XmlDocument();
+                    xNewDoc.Load(Path.Combine(strAppPath, "supportDriver.xml"));
+                    xDoc = xNewDoc;
                     appPath = strAppPath;
                     return true;
                 }
@@ -473,8 +474,10 @@ namespace CyreZo
         PluginsManager objPluginsManager)
         {
             ArrayList mapEntriesListNode = new ArrayList();
+            PersistentPluginsMapEntries lstSavedEntries = new PersistentPluginsMapEntries();
             try
             {
+                lstSavedEntries.AddRange(lstPersistentPluginsMapEntries);
                 foreach (TreeNode mainnode in tvInstalled.Nodes)
                 {
                     mapEntriesListNode.Clear();
@@ -485,16 +488,16 @@ namespace CyreZo
                         // category with no children never reaches it, so its hidden entries keep
                         // their old priorities.
                         if (node.Index == mainnode.Nodes.Count - 1)
-                            SaveFinalEntry(mainnode.Text, mapEntriesListNode, lstPersistentPluginsMapEntries);
+                            SaveFinalEntry(mainnode.Text, mapEntriesListNode, lstSavedEntries);
                     }
                 }
                 GUIFuncLib.ActiveBugsHandler.Log(LogInfoLevel.LogInfoLow, "Status of Persistant PluginMapEntries before Saving PluginMap....", "CyreZo");
-                foreach (PersistentPluginsMapEntry ppm in lstPersistentPluginsMapEntries)
+                foreach (PersistentPluginsMapEntry ppm in lstSavedEntries)
                     GUIFuncLib.ActiveBugsHandler.Log(LogInfoLevel.LogInfoLow, ppm.DeviceID1 + " Priority=" + ppm.Priority.ToString() + " Network Type " + ppm.NetworkTypeOfPlugin.ToString(), "CyreZo");
 
-                // The list is assigned as is, so later changes to lstPersistentPluginsMapEntries
-                // also show up in the mapper.
-                objPluginsManager.Mapper.MapEntries = lstPersistentPluginsMapEntries;
+                // Each save fills a new list from the hidden entries, so saving again does not
+                // append the tree's entries twice.
+                objPluginsManager.Mapper.MapEntries = lstSavedEntries;
                 objPluginsManager.Mapper.SavePluginsMap( objPluginsManager.PathOfPlugins);
             }
             catch (Exception ex)

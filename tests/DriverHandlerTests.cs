@@ -111,6 +111,8 @@ namespace Tests
             lan.Nodes.Insert(0, second);
 
             DriverHandler.Instance.SavePluginMapEntries(tree, new PluginsManager(appFolder));
+            // A second save of the same tree writes the same map.
+            DriverHandler.Instance.SavePluginMapEntries(tree, new PluginsManager(appFolder));
 
             PersistentPluginsMapEntries saved = new PluginsManager(appFolder).Mapper.MapEntries;
             Assert.Equal(new[] { "*", "Broadcom NetXtreme Gigabit Ethernet", "Realtek RTL8139 Family PCI Fast Ethernet NIC",
