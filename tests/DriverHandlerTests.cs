@@ -42,7 +42,7 @@ namespace Tests
             Registry.LocalMachine.DeleteSubKeyTree("SYSTEM", false);
             File.WriteAllText(Path.Combine(appFolder, "supportDriver.xml"), SupportDriverXml);
             // Mono looks the helper's bare name up in the current folder and runs it in the app folder.
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZMCfgAsstt.exe"), Path.Combine(appFolder, "ZMCfgAsstt.exe"));
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(DriverHandlerTests).Assembly.Location), "ZMCfgAsstt.exe"), Path.Combine(appFolder, "ZMCfgAsstt.exe"));
             Environment.CurrentDirectory = appFolder;
             Assert.True(DriverHandler.Instance.OpenXMLDocument(appFolder));
         }
