@@ -74,7 +74,6 @@ namespace CyreZo
         {
             try
             {
-                int iIteration = 1;
                 XmlNodeList xNodes = GPRSDevices(xDoc);
                 if (xNodes != null)
                 {
@@ -86,7 +85,6 @@ namespace CyreZo
                             FlexListItem item = new FlexListItem(xInnerNode.Attributes["DispName"].InnerText,
                                 xInnerNode.Attributes["Id"].InnerText, null, null);
                             cmbGPRSDevice.Items.Add(item);
-                            iIteration++;
                         }
                     }
                 }
@@ -272,7 +270,6 @@ namespace CyreZo
                                                 device = (HardwareDevice)arrDevice[index];
                                                 if (device != null)
                                                 {
-                                                    device.Name = device.Name;
                                                     node = new TreeNode(device.Name.Replace("- Packet Scheduler Miniport", ""));
                                                     plugin.Priority = node1.Nodes.Count;
                                                     node.Tag = plugin;
@@ -281,7 +278,6 @@ namespace CyreZo
                                             }
                                             else
                                             {
-                                                plugin.DeviceID2 = plugin.DeviceID2;
                                                 node = new TreeNode(plugin.DeviceID2.Replace("- Packet Scheduler Miniport", ""));
                                                 plugin.Priority = node1.Nodes.Count;
                                                 node.Tag = plugin;
