@@ -340,10 +340,9 @@ namespace CyreZo
                             device = (HardwareDevice)arrDevice[i];
                             if (!IsDeviceExist(device.Name, GprsDevlist))
                             {
-                                NetworkTypes networkType = device.SupportedNetworks;
                                 foreach (NetworkType type in
                                      Enum.GetValues(typeof(NetworkType)))
-                                    if (type.ToString() != "None" && networkType.IsSupported(type))
+                                    if (type.ToString() != "None" && device.SupportedNetworks.IsSupported(type))
                                     {
                                         foreach (TreeNode tnode in tvInstallDev.Nodes)
                                         {
@@ -508,9 +507,7 @@ namespace CyreZo
         {
             try
             {
-                XmlNodeList xNodes =
-                    xDoc.SelectNodes("//DeviceGroup[@DefDispCategory='GSM/GPRS/EDGE/UMTS Devices']");
-                return xNodes;
+                return xDoc.SelectNodes("//DeviceGroup[@DefDispCategory='GSM/GPRS/EDGE/UMTS Devices']");
             }
             catch (Exception ex)
             {
@@ -590,12 +587,10 @@ namespace CyreZo
                 if (devicelist != null)
                 {
                     string devID;
-                    XmlNodeList xNode;
                     foreach (XmlNode device in devicelist)
                         if (device.HasChildNodes)
                         {
-                            xNode = device.ChildNodes;
-                            foreach (XmlNode node in xNode)
+                            foreach (XmlNode node in device.ChildNodes)
                             {
                                 devID = node.Attributes["DevIDString"].InnerText;
                                 if (devID.StartsWith(strDevice))
@@ -622,9 +617,7 @@ namespace CyreZo
         {
             try
             {
-                XmlNodeList xNodes =
-                    xDoc.SelectNodes("//DeviceGroup[@Installed='true']");
-                return xNodes;
+                return xDoc.SelectNodes("//DeviceGroup[@Installed='true']");
             }
             catch (Exception ex)
             {
@@ -678,8 +671,7 @@ namespace CyreZo
                     if (basenode != null && basenode.Attributes["Installed"].InnerText
                         == "true")
                     {
-                        string id = basenode.Attributes["Id"].InnerText;
-                        return id;
+                        return basenode.Attributes["Id"].InnerText;
                     }
                     else
                         return null;
