@@ -342,7 +342,7 @@ namespace CyreZo
                             {
                                 foreach (NetworkType type in
                                      Enum.GetValues(typeof(NetworkType)))
-                                    if (type.ToString() != "None" && device.SupportedNetworks.IsSupported(type))
+                                    if (type != NetworkType.None && device.SupportedNetworks.IsSupported(type))
                                     {
                                         foreach (TreeNode tnode in tvInstallDev.Nodes)
                                         {
@@ -372,8 +372,7 @@ namespace CyreZo
                                                             objPluginsMapEntry = new
                                                             PersistentPluginsMapEntry(type,
                                                             device.Name, device.Name,
-                                                            DeviceDllName(type.ToString
-                                                            ()),
+                                                            DeviceDllName(type.ToString()),
                                                             tnode.Text, tnode.Nodes.Count);
                                                         node = new TreeNode(device.Name.Replace("- Packet Scheduler Miniport", ""));
                                                         node.Tag = objPluginsMapEntry;
@@ -387,8 +386,7 @@ namespace CyreZo
                                                         objPluginsMapEntry = new
                                                         PersistentPluginsMapEntry(type,
                                                         device.Name, device.Name,
-                                                        DeviceDllName(type.ToString
-                                                        ()),
+                                                        DeviceDllName(type.ToString()),
                                                         tnode.Text, 0);
                                                     node = new TreeNode(device.Name.Replace("- Packet Scheduler Miniport", ""));
                                                     node.Tag = objPluginsMapEntry;
